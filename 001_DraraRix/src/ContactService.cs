@@ -21,7 +21,7 @@ namespace DraraRix
             var contactService = new PresenterAPI.WebServices.Contacts("YOUR_API_USER", "YOUR_API_KEY");
 
             // A null contact throws before the service is called.
-            var response = contactService.NORTENEXManualAccess(contact.ContactID);
+            var response = contactService.PFLManualAccess(contact.ContactID);
             // The unboxing cast throws if the service returns null or a non-bool.
             return (bool)response.Data;
            
