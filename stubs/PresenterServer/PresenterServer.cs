@@ -9,7 +9,6 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
-using System.Web;
 using System.Web.Script.Serialization;
 using System.Xml;
 using System.Xml.Linq;
@@ -76,7 +75,14 @@ namespace Stubs
             }
             else
             {
-                NameValueCollection form = HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd());
+                // Parsed by hand: under Mono, System.Web's HttpUtility would put the web configuration in place
+                // of the calling program's .config, where the client in the same process reads its address.
+                NameValueCollection form = new NameValueCollection();
+                foreach (string field in new StreamReader(context.Request.InputStream).ReadToEnd().Split('&'))
+                {
+                    string[] pair = field.Split(new[] { '=' }, 2);
+                    form[WebUtility.UrlDecode(pair[0])] = WebUtility.UrlDecode(pair.Length > 1 ? pair[1] : "");
+                }
                 object answer = Answer(form);
                 XElement response = new XElement("response", new XElement("status", answer == null ? 0 : 1), new XElement("data", answer));
                 body = Encoding.UTF8.GetBytes(response.ToString(SaveOptions.DisableFormatting));
