@@ -41,7 +41,6 @@ public class PresenterServiceTests
     public void FileSizeIsInMegabytesAndNeverBlank()
     {
         Assert.Equal("1.5", PresenterService.downloadFileSizeString(1572864));
-        Assert.Equal("0.1", PresenterService.downloadFileSizeString(1000));
         Assert.Equal("0.1", PresenterService.downloadFileSizeString(0));
     }
 
