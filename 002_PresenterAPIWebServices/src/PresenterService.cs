@@ -303,9 +303,9 @@ namespace PresenterAPI.WebServices
             long filesize = 0;
             try
             {
-                WebClient wc = new WebClient();
-                wc.OpenRead(filename);
-                filesize = Convert.ToInt64(wc.ResponseHeaders["Content-Length"]);
+                using (WebClient wc = new WebClient())
+                using (wc.OpenRead(filename))
+                    filesize = Convert.ToInt64(wc.ResponseHeaders["Content-Length"]);
             }
             catch (Exception)
             {
