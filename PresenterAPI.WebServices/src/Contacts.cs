@@ -32,7 +32,7 @@ namespace PresenterAPI.WebServices {
 
             // The bool-specific Contact parser is used here, unlike authenticate, which uses
             // fromResponseXml.
-            return makePost(post_params, new ResponseParser.DataParser(Contact.fromResponseBoolXml));
+            return makePost(post_params, Contact.fromResponseBoolXml);
         }
 
         // authenticate
@@ -51,7 +51,7 @@ namespace PresenterAPI.WebServices {
             post_params["e"] = username;
             post_params["p"] = password;
 
-            return makePost(post_params, new ResponseParser.DataParser(Contact.fromResponseXml));
+            return makePost(post_params, Contact.fromResponseXml);
         }
 
         /// <summary>
@@ -68,21 +68,16 @@ namespace PresenterAPI.WebServices {
 
             // The cast holds because StringfromResponse only returns a string; callers get the
             // text alone, not the Response.
-            return (String)makePost(post_params, new ResponseParser.DataParser(StringfromResponse)).Data;
+            return (String)makePost(post_params, StringfromResponse).Data;
         }
 
         /// <summary>
         /// Static with an XmlNode argument so it can be wrapped in a ResponseParser.DataParser.
         /// </summary>
         public static Object StringfromResponse(XmlNode dataNode) {
-            Scene s = new Scene();
-
-            XmlNode xScene = dataNode;
             // The data node must have a child element named "string"; without one,
             // SelectSingleNode returns null and reading InnerText throws.
-            String st = xScene.SelectSingleNode("string").InnerText;
-            
-            return st;
+            return dataNode.SelectSingleNode("string").InnerText;
         }
     }
 }

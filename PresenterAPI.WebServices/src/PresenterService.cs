@@ -156,19 +156,12 @@ namespace PresenterAPI.WebServices
 
         public static object StringfromResponse(XmlNode dataNode)
         {
-            new Scene();
-            string data = dataNode.SelectSingleNode("string").InnerText;
-
-            return data;
+            return dataNode.SelectSingleNode("string").InnerText;
         }
 
         public static object DatefromResponse(XmlNode dataNode)
         {
-            new Scene();
-            string data = dataNode.SelectSingleNode("date").InnerText;
-            DateTime response = Convert.ToDateTime(data);
-
-            return response;
+            return Convert.ToDateTime(dataNode.SelectSingleNode("date").InnerText);
         }
 
         public static List<Scene> SortScenesAscendingID(List<Scene> scenes)
