@@ -31,9 +31,7 @@ namespace DraraRix
         {
             var contactService = new PresenterAPI.WebServices.Contacts("YOUR_API_USER", "YOUR_API_KEY");
 
-            var response = contactService.forgotPassword(email);
-           
-            return response;
+            return contactService.forgotPassword(email);
         }
 
 

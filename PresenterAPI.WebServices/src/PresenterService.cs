@@ -230,17 +230,17 @@ namespace PresenterAPI.WebServices
             string asset_name = asset.filename;
 
             if (asset.type == 1)
-                asset_path += "images" + "\\";
+                asset_path += "images\\";
             else if (asset.type == 2)
-                asset_path += "media" + "\\";
+                asset_path += "media\\";
             else if (asset.type == 3)
-                asset_path += "audio" + "\\";
+                asset_path += "audio\\";
             else if (asset.type == 4)
-                asset_path += "scripts" + "\\";
+                asset_path += "scripts\\";
             else if (asset.type == 5)
-                asset_path += "style" + "\\";
+                asset_path += "style\\";
             else if (asset.type == 6)
-                asset_path += "flash" + "\\";
+                asset_path += "flash\\";
 
             EnsureRelativeFileName(asset_name);
 
@@ -264,11 +264,7 @@ namespace PresenterAPI.WebServices
 
         public string GetAssetFullServerPath(Asset asset)
         {
-            string asset_path = ContentURL;
-
-            string asset_name = asset.filename;
-
-            return asset_path + asset_name;
+            return ContentURL + asset.filename;
         }
 
         public static string GetContactCredentialHash(string email, string passwordHash)
@@ -282,9 +278,7 @@ namespace PresenterAPI.WebServices
 
         public static string downloadFileSizeString(long size)
         {
-            long file_size = size;
-
-            double resultVal = ((((file_size / 1024.0) / 1024.0)));
+            double resultVal = size / 1024.0 / 1024.0;
             if(resultVal.ToString("#.#") != string.Empty)
                 return resultVal.ToString("#.#");
             else
@@ -318,7 +312,7 @@ namespace PresenterAPI.WebServices
             if (File.Exists(localPath + filename))
                 File.Delete(localPath + filename);
 
-            string fixedUrl = ContentURL + filename + "?t=" + (System.DateTime.Now.Ticks).ToString();
+            string fixedUrl = ContentURL + filename + "?t=" + DateTime.Now.Ticks.ToString();
 
             wc.DownloadFile(fixedUrl, localPath + filename);
         }
