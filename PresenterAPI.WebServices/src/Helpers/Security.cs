@@ -11,10 +11,10 @@ namespace PresenterAPI.WebServices.Helpers
             Encoding enc = new UnicodeEncoding();
             byte[] vbBuffer;
 
-            HashAlgorithm sha = (HashAlgorithm)CryptoConfig.CreateFromName("MD5");
+            HashAlgorithm md5 = (HashAlgorithm)CryptoConfig.CreateFromName("MD5");
 
             vbBuffer = enc.GetBytes(str);
-            byte[] bytHash = sha.ComputeHash(vbBuffer);
+            byte[] bytHash = md5.ComputeHash(vbBuffer);
 
             return BitConverter.ToString(bytHash);
         }
